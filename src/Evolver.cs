@@ -396,9 +396,6 @@ public class Evolver : MonoBehaviour
         generation ++;
 
         //Calls the end game in the gamestatus
-        gameStatus.EndGame();
-        // EndGame has already been called unconditionally just above, so at generation 10 or
-        // higher it runs twice.
         if(generation >= 10) 
         {
             gameStatus.EndGame();

@@ -369,7 +369,7 @@ public class GameStatus : MonoBehaviour
         }
         loading.SetLoadingValue(1);
 
-        highestGeneration = saveData.highestGeneration;
+        setHighestGen(saveData.highestGeneration);
         loading.SetLoadingValue(2);
         Debug.Log("Highest Gen set to " + saveData.highestGeneration + "/" + highestGeneration);
 

@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static bool loading;
         internal static long frame;
-        internal static double time => frame * (double)Time.deltaTime;
+        internal static double time => frame * 0.02;
         internal static Vector3 mouse;
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static string sceneToLoad;

@@ -51,7 +51,7 @@ namespace UnityEngine
         }
 
         /// <summary>Takes effect at the end of the frame.</summary>
-        public static void Destroy(Object obj) => Engine.Destroy(((GameObject)obj));
+        public static void Destroy(Object obj) => Engine.Destroy((GameObject)obj);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 

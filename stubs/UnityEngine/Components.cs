@@ -100,7 +100,7 @@ namespace UnityEngine
         {
             get
             {
-                string path = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "merge-idle");
+                string path = dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "merge-idle");
                 Directory.CreateDirectory(path);
                 return path;
             }

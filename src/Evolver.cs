@@ -129,9 +129,12 @@ public class Evolver : MonoBehaviour
         //The area it should be on (to make sure)
         ChangePage();
 
-        //Spawns the being with it's movement and currency producing
-        StartCoroutine(Move());
-        StartCoroutine(Produce());
+        //Spawns the being with it's movement and currency producing; above page 0, GoToPage starts them
+        if(page == 0)
+        {
+            StartCoroutine(Move());
+            StartCoroutine(Produce());
+        }
     }
 
     /// <summary>
@@ -153,8 +156,8 @@ public class Evolver : MonoBehaviour
 
         //Sets the generation, it's sprites ect.
         spriteRenderer.sprite = generationSpritesArray[gen].sprites[gameStatus.getGenSpriteIndex(gen)];
-        // ApplyStats calls ChangePage, which can stop every coroutine; SpawnBeing starts Move and
-        // Produce after this call, so those survive.
+        // ApplyStats calls ChangePage, which can stop every coroutine and start GoToPage; on page 0
+        // SpawnBeing starts Move and Produce after this call, so those survive.
         ApplyStats();
     }
 

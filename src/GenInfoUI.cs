@@ -33,6 +33,8 @@ public class GenInfoUI : MonoBehaviour
     }
 
     public void ToggleGenInfo(){
+        // Stops a slide still running, so that two never pull the panel toward opposite ends.
+        StopAllCoroutines();
         StartCoroutine(ToggleMenu());
     }
 

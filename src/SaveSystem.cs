@@ -35,10 +35,11 @@ public static class SaveSystem
         // Save, load and delete all use this same file name under the persistent data path.
         string path = Application.persistentDataPath + "/GameData.radi";
         Debug.Log("Saving (2/6)");
-        // FileMode.Create overwrites the previous save each time.
-        FileStream stream = new FileStream(path, FileMode.Create);
-        Debug.Log("Saving (3/6)");
+        // Built before the file is opened, so a failure here leaves the previous save as it was.
         GameData data = new GameData(gameStatus);
+        // FileMode.Create overwrites the previous save each time.
+        using FileStream stream = new FileStream(path, FileMode.Create);
+        Debug.Log("Saving (3/6)");
 
         Debug.Log("Saving (4/6)");
 
@@ -61,7 +62,7 @@ public static class SaveSystem
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new GameDataBinder();
             Debug.Log("Loading 3/6");
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
             if (!stream.CanRead){
                 Debug.Log("No File Stream");
             }

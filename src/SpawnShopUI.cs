@@ -57,6 +57,8 @@ public class SpawnShopUI : MonoBehaviour
 
     public void ToggleUI()
     {
+        // Stops a slide still running, so that two never pull the panel toward opposite ends.
+        StopAllCoroutines();
         StartCoroutine(ToggleMenu());
     }
     IEnumerator ToggleMenu()

@@ -20,6 +20,8 @@ public class UpgradesUI : MonoBehaviour
     }
 
     public void ToggleUpgrades(){
+        // Stops a slide still running, so that two never pull the panel toward opposite ends.
+        StopAllCoroutines();
         StartCoroutine(ToggleMenu());
     }
     IEnumerator ToggleMenu(){

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -82,6 +83,19 @@ public class JobTests : Play
         Vector3 position = being.transform.position;
         Assert.InRange(position.x, -2.25f, 2.25f);
         Assert.InRange(position.y, -4.5f, 3f);
+
+        // A being of generation 4 first walks to page 1, then drops a coin there every 4 s, from one Produce.
+        int coins = Object.FindObjectsOfType<CurrencyDrop>().Length;
+        Spawn(4, 1);
+        Assert.Equal(coins, Object.FindObjectsOfType<CurrencyDrop>().Length);
+        Run("wait 3");
+        HashSet<CurrencyDrop> dropped = new HashSet<CurrencyDrop>();
+        for (int frame = 0; frame < 800; frame++)
+        {
+            Run("wait 0.02");
+            dropped.UnionWith(Object.FindObjectsOfType<CurrencyDrop>().Where(c => c.transform.position.x > 3));
+        }
+        Assert.InRange(dropped.Count, 4, 6);
     }
 
     [Fact]
